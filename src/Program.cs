@@ -1,12 +1,9 @@
 using ZOSAPI;
 using ZOSAPI.Analysis;
-using ZOSAPI.Data;
-using ZOSAPI.Notifications;
 
 using Python.Runtime;
 using System.Text.Json;
 using System.Security.Policy;
-using ZOSAPI.SystemData.SurfaceCoating;
 
 namespace CSharpUserAnalysisApplication
 {

@@ -9,9 +9,7 @@ using ZOSAPI.Common;
 using ZOSAPI.Editors;
 using ZOSAPI.Editors.NCE;
 using ZOSAPI.SystemData;
-using ZOSAPI.Analysis.Surfaces;
 using ZOSAPI.Analysis;
-using ZOSAPI.Editors.LDE.SurfaceTypeSettings;
 using ZOSAPI.Tools;
 using ZOSAPI_NetHelper;
 
