@@ -165,7 +165,7 @@ namespace CSharpUserAnalysisApplication
                 outJson = outJson.Remove(outJson.Length - 5);
 
             int fspIndex;
-            TheUserSettings.GetIntegerValue(S_fsp, out fspIndex);
+            TheUserSettings.GetIntegerValue(S_fspIndex, out fspIndex);
 
             String fspFile;
             TheUserSettings.GetStringValue(S_fsp, out fspFile);
