@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -7,6 +9,7 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using CSharpUserAnalysisApplication;
 using Xunit;
 using ZOSAPI;
 using ZOSAPI.Analysis;
@@ -21,7 +24,7 @@ namespace zmx_LswmJsonExport.Tests
     /// <summary>Calls the plug-in's Program the way its Main does, against a stand-in OpticStudio.</summary>
     static class Plugin
     {
-        static readonly Type Program = typeof(CSharpUserAnalysisApplication.AnalysisSettingsForm).Assembly.GetType("CSharpUserAnalysisApplication.Program");
+        static readonly Type Program = typeof(AnalysisSettingsForm).Assembly.GetType("CSharpUserAnalysisApplication.Program");
 
         // N-BK7 with Schott's range and Sellmeier coefficients (um), and a glass of a catalog that the system does not use
         public static readonly CatalogMaterial Bk7 = new CatalogMaterial { Name = "N-BK7", MinimumWavelength = 0.3, MaximumWavelength = 2.5, K = new[] { 1.03961212, 0.231792344, 1.01046945 }, L = new[] { 0.00600069867, 0.0200179144, 103.560653 } };
@@ -43,10 +46,12 @@ namespace zmx_LswmJsonExport.Tests
         /// <summary>A running OpticStudio: a non-sequential system whose objects 1 and 2 are diffractive, of N-BK7.</summary>
         public static ZOSAPI_Application NewApplication()
         {
-            ZOSAPI_Application app = new ZOSAPI_Application { ZemaxDataDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Zemax") };
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            ZOSAPI_Application app = new ZOSAPI_Application { ZemaxDataDir = Path.Combine(folder, "Zemax") };
             app.Catalogs["SCHOTT"] = new List<CatalogMaterial> { Bk7 };
             app.Catalogs["OHARA"] = new List<CatalogMaterial> { Bsl7 };
-            OpticalSystem system = new OpticalSystem(app, SystemType.NonSequential);
+            OpticalSystem system = new OpticalSystem(app, SystemType.NonSequential) { SystemFile = Path.Combine(folder, "grating.zmx") };
+            File.WriteAllText(system.SystemFile, "MODE NSC\r\n  FILE grating_a.fsp\r\n  FILE grating_b.fsp\r\n  FILE grating_a.fsp\r\n");
             system.SystemData.MaterialCatalogs.AddCatalog("SCHOTT");
             for (int n = 1; n <= 2; n++)
             {
@@ -95,24 +100,63 @@ namespace zmx_LswmJsonExport.Tests
             return ((UserAnalysisData)app.UserAnalysisData).Text.Data;
         }
 
-        /// <summary>Does what shows a message box, closes the box, and gives its message.</summary>
+        /// <summary>Opens the settings dialog as BeginUserAnalysis does, and once it waits for the user, works it from another thread.</summary>
+        public static void Dialog(ZOSAPI_Application app, Action<Form> drive)
+        {
+            Exception failure = null;
+            Task driver = null;
+            EventHandler idle = null;
+            idle = (sender, e) =>
+            {
+                Application.Idle -= idle;
+                Form form = Application.OpenForms.OfType<AnalysisSettingsForm>().Single();
+                driver = Task.Run(() =>
+                {
+                    try
+                    {
+                        drive(form);
+                    }
+                    catch (Exception error)
+                    {
+                        failure = error;
+                        form.BeginInvoke(new Action(form.Close));
+                    }
+                });
+            };
+            Application.Idle += idle;
+            Call("ShowUserAnalysisSettings", app);
+            driver.Wait();
+            if (failure != null)
+                ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
+        /// <summary>Works a control of the form on the form's thread.</summary>
+        public static T Ui<T, TControl>(Form form, string control, Func<TControl, T> work) where TControl : Control
+            => (T)form.Invoke(new Func<T>(() => work((TControl)form.Controls[control])));
+
+        /// <summary>Clicks a control with the mouse.</summary>
+        public static void Click(Form form, string control)
+        {
+            Point center = Ui(form, control, (Control c) => c.PointToScreen(new Point(c.Width / 2, c.Height / 2)));
+            Process.Start("xdotool", $"mousemove {center.X} {center.Y} click 1").WaitForExit();
+        }
+
+        /// <summary>Does what shows a message box, closes the box once it waits for the user, and gives its message.</summary>
         public static string CloseMessageBox(Action action)
         {
             string message = null;
-            Task closer = Task.Run(() =>
+            EventHandler idle = null;
+            idle = (sender, e) =>
             {
-                while (message == null)
-                {
-                    Thread.Sleep(100);
-                    Form box = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
-                    if (box == null)
-                        continue;
-                    message = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
-                    box.BeginInvoke(new Action(box.Close));
-                }
-            });
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box == null)
+                    return;
+                Application.Idle -= idle;
+                message = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+                box.Close();
+            };
+            Application.Idle += idle;
             action();
-            closer.Wait();
             return message;
         }
     }

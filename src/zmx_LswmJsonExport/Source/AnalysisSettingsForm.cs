@@ -124,7 +124,7 @@ namespace CSharpUserAnalysisApplication
 				dataUnderConstruction.GetDoubleValue("minWave", out _minWave);
 				dataUnderConstruction.GetDoubleValue("maxWave", out _maxWave);
                 dataUnderConstruction.GetIntegerValue("numWave", out _numWave);
-                dataUnderConstruction.GetBooleanValue("numWave", out _fdtdDebug);
+                dataUnderConstruction.GetBooleanValue("fdtdDebug", out _fdtdDebug);
 			}
 
             // write defaults for so recorded
