@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -91,6 +92,26 @@ namespace zmx_LswmJsonExport.Tests
             settings.SetBooleanValue("fdtdDebug", false);
             settings.SetBooleanValue("ExportToJson", false);
             return settings;
+        }
+
+        [DllImport("libc")]
+        static extern int symlink(string target, string link);
+
+        /// <summary>Lays out in a working folder what the export looks up on Windows: the Python DLL from the `path` variable,
+        /// lumapi.py under C:\Program Files\Lumerical\ and the Lumerical scripts in the data folder, all stand-ins but Python.</summary>
+        public static void LayOutExport(ZOSAPI_Application app)
+        {
+            string folder = Path.GetDirectoryName(app.ZemaxDataDir);
+            string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/"));
+            string lumerical = Directory.CreateDirectory(Path.Combine(folder, @"C:\Program Files\Lumerical\", "v241")).Parent.FullName;
+            symlink(stubs + "lumapi/lumapi.py", Path.Combine(lumerical, @"v241\api\python\lumapi.py"));
+            symlink(stubs + "lumapi", Path.Combine(lumerical, @"v241\api\python\"));
+            Directory.CreateDirectory(Path.Combine(folder, @"Python311\"));
+            symlink(Directory.GetDirectories("/usr/lib", "*-linux-gnu").Select(d => d + "/libpython3.11.so.1.0").First(File.Exists), Path.Combine(folder, @"Python311\\python311.dll"));
+            foreach (string script in Directory.GetFiles(stubs + "LswmExport"))
+                symlink(script, app.ZemaxDataDir + @"\ZOS-API\User Analysis\LswmExport\" + Path.GetFileName(script));
+            Environment.SetEnvironmentVariable("path", Path.Combine(folder, "Python311"));
+            Environment.CurrentDirectory = folder;
         }
 
         /// <summary>Runs the analysis as BeginUserAnalysis does; gives the text of the analysis window.</summary>
