@@ -26,29 +26,31 @@ namespace zmx_LswmJsonExport.Tests
 
         public static IEnumerable<object[]> Checks => new List<object[]>
         {
-            new object[] { "ERROR: System must be in NonSequential mode to run this tool.", (Action<OpticalSystem, ISettingsData>)((system, settings) => system.Mode = SystemType.Sequential) },
-            new object[] { "Please run the settings", (Action<OpticalSystem, ISettingsData>)((system, settings) => settings.SetBooleanValue("HaveSettingsBeenChosen", false)) },
-            new object[] { "Error: requested NSCE object#2 is not diffractive", (Action<OpticalSystem, ISettingsData>)((system, settings) => system.NCE.GetObjectAt(2).DiffractionData.IsDiffractionAvailable = false) },
-            new object[] { "Error: All exported objects materials must have the same material", (Action<OpticalSystem, ISettingsData>)((system, settings) => system.NCE.GetObjectAt(2).Material = "F2") },
-            new object[] { "\nError: invalid wavelength selection", (Action<OpticalSystem, ISettingsData>)((system, settings) => settings.SetDoubleValue("minWave", 0.7)) },
-            new object[] { "\nError: Material Offset solve type is not supported\n", (Action<OpticalSystem, ISettingsData>)((system, settings) => system.NCE.GetObjectAt(1).MaterialCell.GetSolveData().Type = SolveType.MaterialOffset) },
+            Case("ERROR: System must be in NonSequential mode to run this tool.", (system, settings) => system.Mode = SystemType.Sequential),
+            Case("Please run the settings", (system, settings) => settings.SetBooleanValue("HaveSettingsBeenChosen", false)),
+            Case("Error: requested NSCE object#2 is not diffractive", (system, settings) => system.NCE.GetObjectAt(2).DiffractionData.IsDiffractionAvailable = false),
+            Case("Error: All exported objects materials must have the same material", (system, settings) => system.NCE.GetObjectAt(2).Material = "F2"),
+            Case("\nError: invalid wavelength selection", (system, settings) => settings.SetDoubleValue("minWave", 0.7)),
+            Case("\nError: Material Offset solve type is not supported\n", (system, settings) => system.NCE.GetObjectAt(1).MaterialCell.GetSolveData().Type = SolveType.MaterialOffset),
             // uniform sampling reaches past N-BK7's 2.5 um
-            new object[] { OutOfBounds, (Action<OpticalSystem, ISettingsData>)((system, settings) => settings.SetDoubleValue("maxWave", 2.6)) },
+            Case(OutOfBounds, (system, settings) => settings.SetDoubleValue("maxWave", 2.6)),
             // the system's wavelengths, not min and max, are sampled
-            new object[] { OutOfBounds, (Action<OpticalSystem, ISettingsData>)((system, settings) => { settings.SetIntegerValue("waveModeIndex", 1); system.SystemData.Wavelengths.Items.Add(new SystemWavelength { Wavelength = 2.6 }); }) },
-            new object[] { "\nReady to Export JSON", (Action<OpticalSystem, ISettingsData>)((system, settings) => { settings.SetIntegerValue("waveModeIndex", 1); settings.SetDoubleValue("maxWave", 2.6); }) },
+            Case(OutOfBounds, (system, settings) => { settings.SetIntegerValue("waveModeIndex", 1); system.SystemData.Wavelengths.Items.Add(new SystemWavelength { Wavelength = 2.6 }); }),
+            Case("\nReady to Export JSON", (system, settings) => { settings.SetIntegerValue("waveModeIndex", 1); settings.SetDoubleValue("maxWave", 2.6); }),
             // the user's list, not min and max, is sampled
-            new object[] { OutOfBounds, (Action<OpticalSystem, ISettingsData>)((system, settings) => { settings.SetIntegerValue("waveModeIndex", 2); settings.SetStringValue("waveList", "0.55,2.6"); }) },
-            new object[] { "\nReady to Export JSON", (Action<OpticalSystem, ISettingsData>)((system, settings) => { settings.SetIntegerValue("waveModeIndex", 2); settings.SetStringValue("waveList", "0.55,0.6"); settings.SetDoubleValue("maxWave", 2.6); }) },
-            new object[] { "\nError: Wavelength entry is 'List' mode, invalid entry was provided.\nPlease enter wavelengths as comma-separated decimal values, in um", (Action<OpticalSystem, ISettingsData>)((system, settings) => settings.SetIntegerValue("waveModeIndex", 2)) },
+            Case(OutOfBounds, (system, settings) => { settings.SetIntegerValue("waveModeIndex", 2); settings.SetStringValue("waveList", "0.55,2.6"); }),
+            Case("\nReady to Export JSON", (system, settings) => { settings.SetIntegerValue("waveModeIndex", 2); settings.SetStringValue("waveList", "0.55,0.6"); settings.SetDoubleValue("maxWave", 2.6); }),
+            Case("\nError: Wavelength entry is 'List' mode, invalid entry was provided.\nPlease enter wavelengths as comma-separated decimal values, in um", (system, settings) => settings.SetIntegerValue("waveModeIndex", 2)),
             // model glass takes its index from the material text, whatever the wavelength
-            new object[] { "\nWarning: For Model Glass, Abbe and dPgF are Ignored\n\nReady to Export JSON", (Action<OpticalSystem, ISettingsData>)((system, settings) => { system.NCE.GetObjectAt(1).MaterialCell.GetSolveData().Type = SolveType.MaterialModel; settings.SetStringValue("matPos", "1.52,64.2,0"); settings.SetDoubleValue("maxWave", 2.6); }) },
-            // with the upper side air, the negative side's material is looked up
-            new object[] { OutOfBounds, (Action<OpticalSystem, ISettingsData>)((system, settings) => { settings.SetBooleanValue("matUpperAir", true); settings.SetStringValue("matPos", "-"); settings.SetStringValue("matNeg", "N-BK7"); settings.SetDoubleValue("maxWave", 2.6); }) },
-            new object[] { "\nReady to Export JSON", (Action<OpticalSystem, ISettingsData>)((system, settings) => { settings.SetStringValue("matNeg", "N-BK7"); settings.SetDoubleValue("maxWave", 2.6); settings.SetBooleanValue("matUpperAir", false); settings.SetStringValue("matPos", "-"); }) },
+            Case("\nWarning: For Model Glass, Abbe and dPgF are Ignored\n\nReady to Export JSON", (system, settings) => { system.NCE.GetObjectAt(1).MaterialCell.GetSolveData().Type = SolveType.MaterialModel; settings.SetStringValue("matPos", "1.52,64.2,0"); settings.SetDoubleValue("maxWave", 2.6); }),
+            // with the upper side air, the negative side's material is looked up, else the positive side's
+            Case(OutOfBounds, (system, settings) => { settings.SetBooleanValue("matUpperAir", true); settings.SetStringValue("matPos", "-"); settings.SetStringValue("matNeg", "N-BK7"); settings.SetDoubleValue("maxWave", 2.6); }),
+            Case("\nReady to Export JSON", (system, settings) => { settings.SetStringValue("matPos", "-"); settings.SetStringValue("matNeg", "N-BK7"); settings.SetDoubleValue("maxWave", 2.6); }),
             // a glass of an installed catalog that the system does not use is found too
-            new object[] { OutOfBounds, (Action<OpticalSystem, ISettingsData>)((system, settings) => { settings.SetStringValue("matPos", "S-BSL7"); settings.SetDoubleValue("maxWave", 1.6); }) },
+            Case(OutOfBounds, (system, settings) => { settings.SetStringValue("matPos", "S-BSL7"); settings.SetDoubleValue("maxWave", 1.6); }),
         };
+
+        static object[] Case(string text, Action<OpticalSystem, ISettingsData> change) => new object[] { text, change };
 
         [Theory]
         [MemberData(nameof(Checks))]

@@ -42,7 +42,7 @@ namespace zmx_LswmJsonExport.Tests
                 Assert.True(Plugin.Ui(form, "num_minWave", (NumericUpDown c) => c.ReadOnly));
                 Plugin.Ui(form, "tb_waveList", (TextBox c) => c.Text = "0.5,0.55");
                 Plugin.Ui(form, "cb_fdtdDebug", (CheckBox c) => c.Checked = true);
-                Plugin.Ui(form, "b_Export", (Button c) => { c.PerformClick(); return 0; });
+                Plugin.Click(form, "b_Export");
             });
 
             ISettingsData settings = app.UserAnalysisData.UserSettings;
@@ -111,7 +111,7 @@ namespace zmx_LswmJsonExport.Tests
 
             Plugin.Dialog(app, form =>
             {
-                Plugin.Ui(form, "b_MatSwap", (Button c) => { c.PerformClick(); return 0; });
+                Plugin.Click(form, "b_MatSwap");
                 Assert.Equal("-", Plugin.Ui(form, "tb_matPos", (TextBox c) => c.Text));
                 Assert.Equal("N-BK7", Plugin.Ui(form, "tb_matNeg", (TextBox c) => c.Text));
                 LeaveObjectNumber(form, "2");

@@ -52,7 +52,7 @@ namespace ZOSAPI
     public class ZOSAPI_Application : IZOSAPI_Application
     {
         public bool IsValidLicenseForAPI => false;
-        public string LicenseStatus => "no licence for the ZOS-API";
+        public string LicenseStatus => "ZOS-API licence missing";
         public ZOSAPI_Mode Mode { get; set; }
         public IOpticalSystem PrimarySystem { get; set; }
         public IUserAnalysisData UserAnalysisData { get; set; } = new UserAnalysisData();
@@ -171,7 +171,7 @@ namespace ZOSAPI.SystemData
 {
     public class SystemExplorer
     {
-        public SystemExplorer(ZOSAPI_Application application)
+        internal SystemExplorer(ZOSAPI_Application application)
         {
             MaterialCatalogs = new MaterialCatalogs(application);
         }
@@ -200,7 +200,7 @@ namespace ZOSAPI.SystemData
     {
         readonly ZOSAPI_Application application;
 
-        public MaterialCatalogs(ZOSAPI_Application application)
+        internal MaterialCatalogs(ZOSAPI_Application application)
         {
             this.application = application;
         }
@@ -217,7 +217,7 @@ namespace ZOSAPI.SystemData
             return true;
         }
 
-        public CatalogMaterial Find(string material) => InUse.SelectMany(c => application.Catalogs[c]).First(m => m.Name == material);
+        internal CatalogMaterial Find(string material) => InUse.SelectMany(c => application.Catalogs[c]).First(m => m.Name == material);
     }
 
     /// <summary>A catalog material: its wavelength range (um) and Sellmeier coefficients.</summary>
@@ -230,7 +230,7 @@ namespace ZOSAPI.SystemData
         public double[] L { get; set; }
 
         /// <summary>n^2 = 1 + sum K_i w^2 / (w^2 - L_i)</summary>
-        public double IndexAt(double wavelength)
+        internal double IndexAt(double wavelength)
         {
             double w2 = wavelength * wavelength;
             return Math.Sqrt(1 + K.Select((k, i) => k * w2 / (w2 - L[i])).Sum());
@@ -314,7 +314,7 @@ namespace ZOSAPI.Editors.MFE
     {
         readonly OpticalSystem system;
 
-        public MeritFunctionEditor(OpticalSystem system)
+        internal MeritFunctionEditor(OpticalSystem system)
         {
             this.system = system;
         }
@@ -334,7 +334,7 @@ namespace ZOSAPI.Tools
     {
         readonly ZOSAPI_Application application;
 
-        public OpticalSystemTools(ZOSAPI_Application application)
+        internal OpticalSystemTools(ZOSAPI_Application application)
         {
             this.application = application;
         }
@@ -358,7 +358,7 @@ namespace ZOSAPI.Tools
         readonly Dictionary<string, List<CatalogMaterial>> installed;
         string catalog;
 
-        public MaterialsCatalog(Dictionary<string, List<CatalogMaterial>> installed)
+        internal MaterialsCatalog(Dictionary<string, List<CatalogMaterial>> installed)
         {
             this.installed = installed;
         }
