@@ -199,25 +199,24 @@ namespace ZOSAPI.SystemData
     public class MaterialCatalogs
     {
         readonly ZOSAPI_Application application;
+        readonly List<string> inUse = new List<string>();
 
         internal MaterialCatalogs(ZOSAPI_Application application)
         {
             this.application = application;
         }
 
-        public List<string> InUse { get; } = new List<string>();
-
-        public string[] GetCatalogsInUse() => InUse.ToArray();
+        public string[] GetCatalogsInUse() => inUse.ToArray();
 
         public string[] GetMaterialsInCatalog(string catalog) => application.Catalogs[catalog].Select(m => m.Name).ToArray();
 
         public bool AddCatalog(string catalog)
         {
-            InUse.Add(catalog);
+            inUse.Add(catalog);
             return true;
         }
 
-        internal CatalogMaterial Find(string material) => InUse.SelectMany(c => application.Catalogs[c]).First(m => m.Name == material);
+        internal CatalogMaterial Find(string material) => inUse.SelectMany(c => application.Catalogs[c]).First(m => m.Name == material);
     }
 
     /// <summary>A catalog material: its wavelength range (um) and Sellmeier coefficients.</summary>
