@@ -260,7 +260,7 @@ namespace CSharpUserAnalysisApplication
             else // list
             {
                 waveMode = "User List";
-                if (waveList == string.Empty)
+                if (!GlobalMethodsClass.ParseStringToDoubleList(waveList).Any())
                 {
                     txt.Data += "\nError: Wavelength entry is 'List' mode, invalid entry was provided.";
                     txt.Data += "\nPlease enter wavelengths as comma-separated decimal values, in um";
@@ -785,7 +785,7 @@ namespace CSharpUserAnalysisApplication
                 }
             }
             material_list.Close();
-            return "";
+            return request_matname;
 
         }
 

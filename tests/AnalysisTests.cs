@@ -40,7 +40,7 @@ namespace zmx_LswmJsonExport.Tests
             // the user's list, not min and max, is sampled
             Case(OutOfBounds, (system, settings) => { settings.SetIntegerValue("waveModeIndex", 2); settings.SetStringValue("waveList", "0.55,2.6"); }),
             Case("\nReady to Export JSON", (system, settings) => { settings.SetIntegerValue("waveModeIndex", 2); settings.SetStringValue("waveList", "0.55,0.6"); settings.SetDoubleValue("maxWave", 2.6); }),
-            Case("\nError: Wavelength entry is 'List' mode, invalid entry was provided.\nPlease enter wavelengths as comma-separated decimal values, in um", (system, settings) => settings.SetIntegerValue("waveModeIndex", 2)),
+            Case("\nError: Wavelength entry is 'List' mode, invalid entry was provided.\nPlease enter wavelengths as comma-separated decimal values, in um", (system, settings) => { settings.SetIntegerValue("waveModeIndex", 2); settings.SetStringValue("waveList", "0.5;0.6"); }),
             // model glass takes its index from the material text, whatever the wavelength
             Case("\nWarning: For Model Glass, Abbe and dPgF are Ignored\n\nReady to Export JSON", (system, settings) => { system.NCE.GetObjectAt(1).MaterialCell.GetSolveData().Type = SolveType.MaterialModel; settings.SetStringValue("matPos", "1.52,64.2,0"); settings.SetDoubleValue("maxWave", 2.6); }),
             // with the upper side air, the negative side's material is looked up, else the positive side's
@@ -48,6 +48,8 @@ namespace zmx_LswmJsonExport.Tests
             Case("\nReady to Export JSON", (system, settings) => { settings.SetStringValue("matPos", "-"); settings.SetStringValue("matNeg", "N-BK7"); settings.SetDoubleValue("maxWave", 2.6); }),
             // a glass of an installed catalog that the system does not use is found too
             Case(OutOfBounds, (system, settings) => { settings.SetStringValue("matPos", "S-BSL7"); settings.SetDoubleValue("maxWave", 1.6); }),
+            // a glass that no catalog holds is reported, not taken for air
+            Case("\nError: Material catalog not found\n", (system, settings) => settings.SetStringValue("matPos", "F2")),
         };
 
         static object[] Case(string text, Action<OpticalSystem, ISettingsData> change) => new object[] { text, change };
@@ -80,7 +82,7 @@ namespace zmx_LswmJsonExport.Tests
             Assert.Equal(1.5168, (double)Plugin.Call("GetIndex", system, "N-BK7@SCHOTT", 0.5875618), 4);
             Assert.Equal(-1.0, Plugin.Call("GetIndex", system, "N-BK7@NOPE", 0.55));
             Assert.Equal(-2.0, Plugin.Call("GetIndex", system, "F2@SCHOTT", 0.55));
-            Assert.Equal("", Plugin.Call("searchcatalog", system, "F2"));
+            Assert.Equal("F2", Plugin.Call("searchcatalog", system, "F2"));
         }
 
         [Fact]
