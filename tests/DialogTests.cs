@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -99,6 +100,43 @@ namespace zmx_LswmJsonExport.Tests
                 Assert.Equal(2, Plugin.Ui(form, "cb_waveMode", (ComboBox c) => c.SelectedIndex));
                 Assert.Equal("0.5,0.6", Plugin.Ui(form, "tb_waveList", (TextBox c) => c.Text));
                 Assert.True(Plugin.Ui(form, "cb_fdtdDebug", (CheckBox c) => c.Checked));
+                Plugin.Click(form, "b_Cancel");
+            });
+        }
+
+        [Fact]
+        public void WithNoFspFileInTheSystemATypedNameIsSavedAndShownAgain()
+        {
+            ZOSAPI_Application app = Plugin.NewApplication();
+            File.WriteAllText(app.PrimarySystem.SystemFile, "MODE NSC\r\n");
+            ISettingsData settings = app.UserAnalysisData.UserSettings;
+
+            Plugin.Dialog(app, form =>
+            {
+                Assert.Equal(0, Plugin.Ui(form, "cb_fspFile", (ComboBox c) => c.Items.Count));
+                Plugin.Ui(form, "cb_fspFile", (ComboBox c) => c.Text = "grating_c.fsp");
+                Plugin.Click(form, "b_Ok");
+            });
+            Assert.True(settings.GetStringValue("FspFile", out string fsp) && fsp == "grating_c.fsp");
+
+            Plugin.Dialog(app, form =>
+            {
+                Assert.Equal("grating_c.fsp", Plugin.Ui(form, "cb_fspFile", (ComboBox c) => c.Text));
+                Plugin.Ui(form, "cb_fspFile", (ComboBox c) => c.Text = "grating_d.fsp");
+                Plugin.Click(form, "b_Export");
+            });
+            Assert.True(settings.GetStringValue("FspFile", out fsp) && fsp == "grating_d.fsp");
+        }
+
+        [Fact]
+        public void ASavedFspIndexPastTheListShowsTheSavedName()
+        {
+            ZOSAPI_Application app = Plugin.NewApplication();
+            Plugin.SaveSettings(app).SetIntegerValue("FspFileIndex", 2);
+
+            Plugin.Dialog(app, form =>
+            {
+                Assert.Equal("grating.fsp", Plugin.Ui(form, "cb_fspFile", (ComboBox c) => c.Text));
                 Plugin.Click(form, "b_Cancel");
             });
         }

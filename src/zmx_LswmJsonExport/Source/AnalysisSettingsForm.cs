@@ -78,7 +78,7 @@ namespace CSharpUserAnalysisApplication
 			}
             _objNums       =  "1";
             _fspFileIndex  =   0;  // initial item chosen from list
-            _fspFile       =   files[_fspFileIndex];
+            _fspFile       =   files.ElementAtOrDefault(_fspFileIndex);
             _outJson       =   "LswmExport_" + System.IO.Path.GetFileNameWithoutExtension(systemUnderAnalysis.SystemFile) + ".json";
             _minTheta      =   0;  /* in degrees [plus optionally the fractional part of a degree] */
             _maxTheta      =   0;  /* in degrees [plus optionally the fractional part of a degree] */
@@ -129,7 +129,10 @@ namespace CSharpUserAnalysisApplication
 
             // write defaults for so recorded
             tb_objNum.Text      = _objNums;
-            cb_fspFile.SelectedIndex = _fspFileIndex;
+            if (_fspFileIndex >= 0 && _fspFileIndex < cb_fspFile.Items.Count)
+                cb_fspFile.SelectedIndex = _fspFileIndex;
+            else
+                cb_fspFile.Text = _fspFile; // a typed name, or a saved one past the current list
             tb_jsonFile.Text      = _outJson;
             tb_matPos.Text           = _matPos;
             tb_matNeg.Text           = _matNeg;
@@ -158,7 +161,7 @@ namespace CSharpUserAnalysisApplication
             // temporarily save the user input
             _objNums = tb_objNum.Text;
             _fspFileIndex = cb_fspFile.SelectedIndex;
-            _fspFile = (string)cb_fspFile.SelectedItem.ToString();
+            _fspFile = cb_fspFile.Text;
             _outJson = tb_jsonFile.Text;
             _matPos = tb_matPos.Text;
             _matNeg = tb_matNeg.Text;
@@ -190,7 +193,7 @@ namespace CSharpUserAnalysisApplication
         {
             _objNums       = tb_objNum.Text;
             _fspFileIndex  = cb_fspFile.SelectedIndex;
-            _fspFile       = (string)cb_fspFile.SelectedItem.ToString();
+            _fspFile       = cb_fspFile.Text;
             _outJson       = tb_jsonFile.Text;
             _matPos        = tb_matPos.Text;
             _matNeg        = tb_matNeg.Text;
