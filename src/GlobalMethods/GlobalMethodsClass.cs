@@ -51,12 +51,12 @@ namespace GlobalMethods
                     lst.Add(singleNum);
                 }
             }
-            string surfaceString = "";
+            string objNumString = "";
             foreach (int i in lst)
             {
-                surfaceString += i.ToString() + ", ";
+                objNumString += i.ToString() + ", ";
             }
-            Console.WriteLine("Analyzing objects [" + surfaceString.Remove(surfaceString.Length - 2) + "]");
+            Console.WriteLine("Analyzing objects [" + objNumString.Remove(objNumString.Length - 2) + "]");
 
             return lst;
         }
@@ -68,11 +68,11 @@ namespace GlobalMethods
 
             foreach (string token in tokens)
             {
-                if (!double.TryParse(token, out double singleFol))
+                if (!double.TryParse(token, out double singleNum))
                 {
                     return new List<double>();
                 }
-                lst.Add(singleFol);
+                lst.Add(singleNum);
             }
             return lst;
         }

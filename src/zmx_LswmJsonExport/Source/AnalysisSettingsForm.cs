@@ -67,12 +67,12 @@ namespace CSharpUserAnalysisApplication
             cb_waveMode.Items.Add("List");
 
             // compute defaults
-            int psi = 1; // a intended default to discern from the [inactive value = 0] case
+            int primeWavelengthNumber = 1; // a intended default to discern from the [inactive value = 0] case
 			for (int j = 1; j <= systemUnderAnalysis.SystemData.Wavelengths.NumberOfWavelengths; j++)
 			{
 				if (systemUnderAnalysis.SystemData.Wavelengths.GetWavelength(j).IsPrimary) 
 				{
-					psi = j;
+					primeWavelengthNumber = j;
                     break;
 				}
 			}
@@ -87,8 +87,8 @@ namespace CSharpUserAnalysisApplication
             _maxPhi        =   0;  /* in degrees [plus optionally the fractional part of a degree] */
             _numPhi        =   1; // default to a single aligned ray
             _waveModeIndex =   0; // default to minmax mode for wavelengths
-            _minWave       = systemUnderAnalysis.SystemData.Wavelengths.GetWavelength(psi).Wavelength;
-            _maxWave       = systemUnderAnalysis.SystemData.Wavelengths.GetWavelength(psi).Wavelength;
+            _minWave       = systemUnderAnalysis.SystemData.Wavelengths.GetWavelength(primeWavelengthNumber).Wavelength;
+            _maxWave       = systemUnderAnalysis.SystemData.Wavelengths.GetWavelength(primeWavelengthNumber).Wavelength;
             _numWave       =   1; // default to a single wavelength
             _fdtdDebug     = false;
             // look for material nomenclature for object 1
@@ -232,21 +232,21 @@ namespace CSharpUserAnalysisApplication
         // get material names upon textbox change 
         private void Update_Material_Textboxes(object sender, EventArgs e)
         {
-            IOpticalSystem sampleAtt = new ZOSAPI_Connection().ConnectToApplication().PrimarySystem;
-            List<int> EFL_parsed = GlobalMethods.GlobalMethodsClass.ParseStringToIntList(tb_objNum.Text);
-            if (EFL_parsed.Any())
+            IOpticalSystem systemUnderAnalysis = new ZOSAPI_Connection().ConnectToApplication().PrimarySystem;
+            List<int> objNumList = GlobalMethods.GlobalMethodsClass.ParseStringToIntList(tb_objNum.Text);
+            if (objNumList.Any())
             {
-                var materialAtt = sampleAtt.NCE.GetObjectAt(EFL_parsed[0]).Material;
-                if (materialAtt != "")
+                var material = systemUnderAnalysis.NCE.GetObjectAt(objNumList[0]).Material;
+                if (material != "")
                     if (_matUpperAir)
                     {
-                        tb_matNeg.Text = materialAtt;
-                        _matNeg = materialAtt;
+                        tb_matNeg.Text = material;
+                        _matNeg = material;
                     }
                     else
 				    {
-                        tb_matPos.Text = materialAtt;
-                        _matPos = materialAtt;
+                        tb_matPos.Text = material;
+                        _matPos = material;
                     }
             }
         }
