@@ -17,7 +17,6 @@ using Microsoft.CSharp.RuntimeBinder;
 using Python.Runtime;
 using gratingParams;
 
-using System.IO;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
@@ -512,7 +511,6 @@ namespace CSharpUserAnalysisApplication
 
         static void ShowUserAnalysisSettings(IZOSAPI_Application TheApplication)
         {
-            IOpticalSystem TheSystem = TheApplication.PrimarySystem;
             IUserAnalysisData TheUserAnalysisData = TheApplication.UserAnalysisData;
             ISettingsData TheUserSettings = TheUserAnalysisData.UserSettings;
 

@@ -138,15 +138,15 @@ namespace CSharpUserAnalysisApplication
             tb_matNeg.Text           = _matNeg;
             num_minTheta.Value      = (decimal)_minTheta;
             num_maxTheta.Value      = (decimal)_maxTheta;
-            num_numTheta.Value      = (decimal)_numTheta;
+            num_numTheta.Value      = _numTheta;
             num_minPhi.Value        = (decimal)_minPhi;
             num_maxPhi.Value        = (decimal)_maxPhi;
-            num_numPhi.Value        = (decimal)_numPhi;
+            num_numPhi.Value        = _numPhi;
             cb_waveMode.SelectedIndex = _waveModeIndex;
             tb_waveList.Text          = _waveList;
             num_minWave.Value       = (decimal)_minWave;
             num_maxWave.Value       = (decimal)_maxWave;
-            num_numWave.Value       = (decimal)_numWave;
+            num_numWave.Value       = _numWave;
             cb_fdtdDebug.Checked    = _fdtdDebug;
 
             cb_waveMode.SelectedIndex = 0; // bc we are forcing items view update
@@ -171,7 +171,7 @@ namespace CSharpUserAnalysisApplication
             _minPhi = (double)  num_minPhi.Value;
             _maxPhi = (double)num_maxPhi.Value;
             _numPhi = (int)num_numPhi.Value;
-            _waveModeIndex =  (int)cb_waveMode.SelectedIndex;
+            _waveModeIndex =  cb_waveMode.SelectedIndex;
             _waveList = tb_waveList.Text;
             _minWave = (double)           num_minWave.Value;
             _maxWave = (double)           num_maxWave.Value;
@@ -203,7 +203,7 @@ namespace CSharpUserAnalysisApplication
             _minPhi        =   (double)num_minPhi.Value;
             _maxPhi        =     (double)num_maxPhi.Value;
             _numPhi        =   (int)num_numPhi.Value;
-            _waveModeIndex = (int)cb_waveMode.SelectedIndex;
+            _waveModeIndex = cb_waveMode.SelectedIndex;
             _waveList = tb_waveList.Text;
             _minWave       =           (double)num_minWave.Value;
             _maxWave       =           (double)num_maxWave.Value;
