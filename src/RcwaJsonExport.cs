@@ -365,7 +365,7 @@ namespace CSharpUserAnalysisApplication
                 {
                     double[] gratingParams_lumer = new double[20];
                     
-                    for (int i = 0; i < 20; i++)
+                    for (int i = 0; i < gratingParams_lumer.Length; i++)
                     {
                         gratingParams_lumer[i] = TheSystem.NCE.GetObjectAt(objNum).DiffractionData.GetReflectParameterValue(i + 5); // same as lumerical
                     }
