@@ -9,7 +9,6 @@ namespace CSharpUserAnalysisApplication
 {
     public class GratingData
     {
-        // ---------- All your JSON fields, typed as needed ----------
         public string fspFn { get; set; }
         public string jsonFn { get; set; }
         public double minTheta { get; set; }

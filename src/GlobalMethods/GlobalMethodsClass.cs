@@ -16,7 +16,7 @@ namespace GlobalMethods
         {
             List<int> lst = new List<int>();
 
-            // 1. split by comma
+            // split by comma
             string[] tokens = str.Split(',');
 
             foreach (string token in tokens)
